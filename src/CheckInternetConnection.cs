@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Net;
+using UnityEngine.UI;
+
+public class CheckInternetConnection : MonoBehaviour
+{
+    public Text debug;
+    // Start is called before the first frame update
+    void Start()
+    {
+        string HtmlText = GetHtmlFromUri("https://www.google.com/");
+    }
+
+    public string GetHtmlFromUri(string resource)
+    {
+        string html = string.Empty;
+        // This request blocks the calling thread until the response arrives or fails.
+        HttpWebRequest req = (HttpWebRequest)WebRequest.Create(resource);
+        try
+        {
+            using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+            {
+                // Only 2xx statuses count as success; anything else leaves the result empty.
+                bool isSuccess = (int)resp.StatusCode < 299 && (int)resp.StatusCode >= 200;
+                if (isSuccess)
+                {
+                    using (System.IO.StreamReader reader = new System.IO.StreamReader(resp.GetResponseStream()))
+                    {
+                        html = reader.ReadToEnd();
+                    }
+                }
+            }
+        }
+        catch (WebException)
+        {
+            return string.Empty;
+        }
+        return html;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Tells pool code whether a MonoBehaviour is meant to be a single instance.
+/// </summary>
+internal interface ISingletonMonoBehaviour {
+	bool isSingletonObject{ get; }
+}
