@@ -27,10 +27,10 @@ public class ButtonBuy : MonoBehaviour
 
     private void CheckMoney()
     {
-        // A diff of zero or more means the player cannot pay, and diff is the coin shortfall
-        // passed to the offer.
+        // A positive diff means the player cannot pay, and diff is the coin shortfall passed to the
+        // offer.
         var diff = price - MemoryManager.Instance.Coin;
-        if (diff >= 0)
+        if (diff > 0)
         {
             UIMenuManager.Instance.SetIAPOffer(diff);
             AudioController.Play("NotEnough");

@@ -27,10 +27,10 @@ public class ButtonUpgrade : MonoBehaviour
 
     private void CheckMoney()
     {
-        // A diff of zero or more means the player cannot pay, and the shortfall is passed to the
-        // IAP offer.
+        // A positive diff means the player cannot pay, and the shortfall is passed to the IAP
+        // offer.
         var diff = UpgradePrice() - MemoryManager.Instance.Coin;
-        if (diff >= 0)
+        if (diff > 0)
         {
             UIMenuManager.Instance.SetIAPOffer(diff);
             AudioController.Play("NotEnough");

@@ -5,10 +5,11 @@ using UnityEngine.UI;
 public class CheckInternetConnection : MonoBehaviour
 {
     public Text debug;
+    public string address = "https://www.google.com/";
     // Start is called before the first frame update
     void Start()
     {
-        string HtmlText = GetHtmlFromUri("https://www.google.com/");
+        string HtmlText = GetHtmlFromUri(address);
     }
 
     public string GetHtmlFromUri(string resource)

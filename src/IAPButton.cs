@@ -11,7 +11,7 @@ public class IAPButton : MonoBehaviour {
 		if (!populated) {
 			// A null price means the store has not loaded yet, so the label retries on the next
 			// enable.
-			string price = VeltaRo.IAPManager.GetPrice(productId);
+			string price = IAPManager.GetPrice(productId);
 			if (price != null) {
 				priceLabel.text = price;
 				populated = true;

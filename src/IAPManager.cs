@@ -6,11 +6,26 @@ public class IAPManager : MonoBehaviour
 {
     public string[] productID;
     ProductCatalog catalog;
+    static IAPManager instance;
 
     // Start is called before the first frame update
     void Start()
     {
         catalog = ProductCatalog.LoadDefaultCatalog();
+        instance = this;
+    }
+
+    /// <summary>
+    /// The catalog price of productID[productId], or null while no catalog is loaded.
+    /// </summary>
+    public static string GetPrice(int productId)
+    {
+        if (instance == null || instance.catalog == null) return null;
+        foreach (var item in instance.catalog.allProducts)
+        {
+            if (item.id == instance.productID[productId]) return item.price;
+        }
+        return null;
     }
 
     // Called when the user's purchase is successfully validated

@@ -29,3 +29,11 @@ public static event ChangeLocalizationEventListener onLocalizationChanged;
         SetLocalization(localIndex);
     }
 }
+
+/// <summary>
+/// Language indices, as LocalizationManager.Localization stores them.
+/// </summary>
+public static class Languages
+{
+    public const int ENGLISH = 0;
+}

@@ -124,7 +124,7 @@ public class PlayerController : MonoBehaviour {
             StartCoroutine("Drifting");
         }
 
-        if (TutorialManager.FinishTut && health > 0f && GameManager.MODE == eGameMode.STORY)
+        if (TutorialManager.FinishTut && health > 0f && GameManager.MODE == eGameMode.FUEL)
         {
             // The drain is applied per frame, not scaled by deltaTime.
             ReduceHealth(0.00018f);

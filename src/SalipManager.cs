@@ -43,10 +43,9 @@ public class SalipManager : MonoBehaviour {
 
     void ShowBonus()
     {
-        // The label is set on the prefab before spawning, so the spawned copy shows this value.
-        bonusInfo.value.text = bonus.ToString();
-
         BonusCoinInfo newBonus = bonusInfo.Spawn(new Vector3(0f, 7f, 0f));
+        // The label is set on the spawned copy, since a copy that the pool reuses keeps its old value.
+        newBonus.value.text = bonus.ToString();
         newBonus.transform.parent = car.transform;
     }
 }

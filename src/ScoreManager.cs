@@ -58,9 +58,9 @@ public class ScoreManager : MonoBehaviour {
         get
         {
             // Coins are distance divided by a per-mode step, times 3, doubled with the multiplier.
-            // Steps are story 0.25, two-way 0.5, other modes 0.12. For example, story at distance
+            // Steps are fuel 0.25, two-way 0.5, other modes 0.12. For example, fuel at distance
             // 1.0 gives 12, or 24 doubled.
-            float minDistance = (GameManager.MODE == eGameMode.STORY) ? 0.25f : 0.12f;
+            float minDistance = (GameManager.MODE == eGameMode.FUEL) ? 0.25f : 0.12f;
             if (GameManager.MODE == eGameMode.TWO_WAY)
             {
                 minDistance = 0.5f;
@@ -85,9 +85,9 @@ public class ScoreManager : MonoBehaviour {
     {
         get
         {
-            // Seconds of high speed per coin: story 3, two-way 5, other modes 1.2. For example,
-            // 7.5 s in story gives 2.
-            float minDuration = (GameManager.MODE == eGameMode.STORY) ? 3f : 1.2f;
+            // Seconds of high speed per coin: fuel 3, two-way 5, other modes 1.2. For example,
+            // 7.5 s in fuel gives 2.
+            float minDuration = (GameManager.MODE == eGameMode.FUEL) ? 3f : 1.2f;
             if (GameManager.MODE == eGameMode.TWO_WAY)
             {
                 minDuration = 5f;
@@ -254,11 +254,11 @@ public class ScoreManager : MonoBehaviour {
             GooglePlayGameServices.IncrementAchievement("ACHIEVEMENT_SCORE_15000", TotalScore);
         }
 
-        // Distance is truncated to int. Any mode other than story and rush reports to the two-way
+        // Distance is truncated to int. Any mode other than fuel and rush reports to the two-way
         // board.
         GooglePlayGameServices.ReportScore("LEADERBOARD_TELOLET", Telolet);
         GooglePlayGameServices.ReportScore("LEADERBOARD_DISTANCE", (int)Distance);
-        if (GameManager.MODE == eGameMode.STORY)
+        if (GameManager.MODE == eGameMode.FUEL)
         {
             GooglePlayGameServices.ReportScore("LEADERBOARD_STORY", TotalScore);
         }
