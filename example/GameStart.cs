@@ -228,6 +228,7 @@ public static class GameStart
             int id = i;
             var slot = Btn("ChooseTelolet" + i, canvas, () => menu.ChooseTelolet(id));
             menu.teloletLock[i] = Btn("teloletLock" + i, slot.transform, () => { menu.ShowTeloletConfirm(id); menu.teloletConfirm.SetActive(true); }).gameObject;
+            menu.teloletLock[i].AddComponent<ButtonBuy>().price = 300;
         }
         menu.iapGO = new GameObject[4];
         for (int i = 0; i < 4; i++)
@@ -244,19 +245,22 @@ public static class GameStart
         menu.nextBtn.onClick.AddPersistentListener(menu.NextBus);
         menu.prevBtn.onClick.AddPersistentListener(menu.PrevBus);
         menu.quitBtn.onClick.AddPersistentListener(scenes.Quit);
+        // The buy and upgrade buttons check the coins as they open their dialog.
         Wire(menu.lockedGO, () => menu.buyConfirmation.SetActive(true));
-        Btn("BuyBus", menu.buyConfirmation.transform, menu.BuyBus).gameObject.AddComponent<ButtonBuy>().price = 10000;
+        menu.lockedGO.AddComponent<ButtonBuy>().price = 10000;
+        Btn("BuyBus", menu.buyConfirmation.transform, menu.BuyBus);
         Wire(menu.shdButton, menu.ToggleBody);
         Wire(menu.shdLockedGO, () => menu.shdBuyConfirmation.SetActive(true));
-        Btn("BuySHD", menu.shdBuyConfirmation.transform, menu.BuySHD).gameObject.AddComponent<ButtonBuy>().price = 5000;
+        menu.shdLockedGO.AddComponent<ButtonBuy>().price = 5000;
+        Btn("BuySHD", menu.shdBuyConfirmation.transform, menu.BuySHD);
         for (int i = 0; i < 4; i++)
         {
             int stat = i;
-            Btn("CheckUpgrade" + i, canvas, () => menu.CheckUpgrade(stat));
+            Btn("CheckUpgrade" + i, canvas, () => menu.CheckUpgrade(stat)).gameObject.AddComponent<ButtonUpgrade>();
         }
-        Btn("Upgrade", menu.upgradeConfirmation.transform, menu.Upgrade).gameObject.AddComponent<ButtonUpgrade>();
+        Btn("Upgrade", menu.upgradeConfirmation.transform, menu.Upgrade);
         Btn("ListenToTelolet", menu.teloletConfirm.transform, menu.ListenToTelolet);
-        Btn("BuyTelolet", menu.teloletConfirm.transform, menu.BuyTelolet).gameObject.AddComponent<ButtonBuy>().price = 300;
+        Btn("BuyTelolet", menu.teloletConfirm.transform, menu.BuyTelolet);
         for (int i = 0; i < 3; i++)
         {
             int choice = i;
