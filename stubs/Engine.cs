@@ -83,8 +83,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public bool CompareTag(string t) { return tag == t; }
 
-        public static GameObject Find(string name) { return EngineLoop.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy); }
-
         public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
@@ -97,10 +95,8 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public bool CompareTag(string t) { return gameObject.tag == t; }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
     }
 
     /// <summary>
@@ -138,8 +134,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public void Rotate(Vector3 eulers) { rotation = Quaternion.Euler(rotation.eulerAngles + eulers); }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
     }
 
     public class Behaviour : Component
@@ -182,14 +176,12 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return EngineLoop.step; } }
-        public static float time { get { return (float)EngineLoop.now; } }
     }
 
     public class AsyncOperation
     {
         internal Action scene;
         public bool allowSceneActivation = true;
-        public bool isDone;
     }
 
     /// <summary>
@@ -281,7 +273,6 @@ namespace UnityEngine
             if (pendingAsync != null && pendingAsync.allowSceneActivation)
             {
                 pendingScene = pendingAsync.scene;
-                pendingAsync.isDone = true;
                 pendingAsync = null;
             }
             if (pendingScene != null)
