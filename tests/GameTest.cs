@@ -63,13 +63,8 @@ public abstract class GameTest : IDisposable
 
     protected static CarControl Bus { get { return PlayerController.Car; } }
 
-    /// <summary>Runs the frame loop while the bus holds the given speed.</summary>
-    protected void Cruise(float speed, float seconds)
+    protected static GameObject[] ActiveRoads()
     {
-        for (int i = (int)(seconds / EngineLoop.step); i > 0; i--)
-        {
-            Bus.speed = speed;
-            EngineLoop.Step();
-        }
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(EngineLoop.Objects, o => o.activeInHierarchy && o.GetComponent<RoadClass>() != null));
     }
 }

@@ -275,11 +275,6 @@ public class MenuTests : GameTest
         Assert.Equal(5, ActiveRoads().Length);
     }
 
-    private static GameObject[] ActiveRoads()
-    {
-        return EngineLoop.Objects.Where(o => o.activeInHierarchy && o.GetComponent<RoadClass>() != null).ToArray();
-    }
-
     [Fact]
     public void TheNewBadgeShowsUntilTheButtonIsFirstTapped()
     {

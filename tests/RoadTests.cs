@@ -99,8 +99,8 @@ public class RoadTests : GameTest
         var first = GameStart.Find("Pantura");
         Do("exit Pantura Limit");
         Assert.False(first.activeSelf);
-        Assert.Equal(5, EngineLoop.Objects.Count(o => o.activeInHierarchy && o.GetComponent<RoadClass>() != null));
-        Assert.Equal(5 * 177.8f, EngineLoop.Objects.Where(o => o.activeInHierarchy && o.GetComponent<RoadClass>() != null).Max(o => o.transform.position.z), 1);
+        Assert.Equal(5, ActiveRoads().Length);
+        Assert.Equal(5 * 177.8f, ActiveRoads().Max(o => o.transform.position.z), 1);
         for (int i = 0; i < 10; i++) Do("exit Pantura Limit");
         var special = GameStart.Find("PanturaSpecial(Clone)");
         Assert.True(special.activeInHierarchy);
