@@ -344,6 +344,8 @@ public static class GameStart
         fuel.AddComponent<RotatingItem>().rotationSpeed = new Vector3(0f, 2f, 0f);
         fuel.AddComponent<FuelObject>().floatItem = floating;
 
+        // GameManager settles the bus body in Start before the bus reads it.
+        var game = Add<GameManager>("GameManager");
         var bus = Make("bus");
         bus.tag = "Player";
         bus.transform.position = new Vector3(-2f, 0f, 0f);
@@ -370,7 +372,6 @@ public static class GameStart
         var kidSpawn = Make("kidSpawn", bus.transform).transform;
         kidSpawn.localPosition = new Vector3(0f, 0f, 150f);
 
-        var game = Add<GameManager>("GameManager");
         game.busFilter = body.AddComponent<MeshFilter>();
         game.busRenderer = body.AddComponent<MeshRenderer>();
         game.meshVariation = new[] { Asset<Mesh>("BodyDefault"), Asset<Mesh>("BodySHD") };

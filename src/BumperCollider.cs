@@ -22,7 +22,7 @@ public class BumperCollider : MonoBehaviour
                 player.crashName = other.transform.name;
                 // A "Pertamina" vehicle, or being on the last point of health, removes all
                 // remaining health.
-                if (player.crashName.Contains("Pertamina") || player.health == 1f)
+                if (player.crashName.Contains("Pertamina") || player.health <= 1f)
                 {
                     AudioController.Play("Explode");
                     player.ReduceHealth(player.maxHealth);

@@ -75,6 +75,11 @@ public class PlayerController : MonoBehaviour {
     // Use this for initialization
     private void Start () {
         busID = PlayerPrefs.GetInt("Bus");
+        // A locked saved bus falls back to bus 0, as in the garage and GameManager.
+        if (!MemoryManager.Instance.IsUnlocked(busID))
+        {
+            busID = 0;
+        }
 
         PopulateStats();
 
@@ -170,7 +175,7 @@ public class PlayerController : MonoBehaviour {
                     if (car.Speed > 55f && crashName != other.transform.name)
                     {
                         crashName = other.transform.name;
-                        if (crashName.Contains("Pertamina") || health == 1)
+                        if (crashName.Contains("Pertamina") || health <= 1f)
                         {
                             AudioController.Play("Explode");
                             ReduceHealth(maxHealth);

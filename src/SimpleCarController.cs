@@ -25,7 +25,7 @@ public class SimpleCarController : MonoBehaviour
 
     void Start()
     {
-        rigid.centerOfMass = COM.position;
+        rigid.centerOfMass = COM.localPosition;
     }
 
     public void FixedUpdate()

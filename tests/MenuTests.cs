@@ -49,6 +49,12 @@ public class MenuTests : GameTest
         Restart();
         Assert.False(Active("newBus"));
         Assert.Equal(0, UIMenuManager.Instance.currentBus);
+
+        // The locked bus 3 stays chosen in the settings; the road drives bus 0 with its stats.
+        SaveLoad.data.busStats[3].spd = 3;
+        Drive(1);
+        Assert.Equal(0, PlayerController._Instance.busID);
+        Assert.Equal(75, Bus.maxSpeed);
     }
 
     [Fact]
@@ -126,8 +132,13 @@ public class MenuTests : GameTest
         Assert.Equal("DEF", Text("shdLabel"));
         Assert.Equal("4", Text("strLabel"));
         Assert.True(Active("shdLockedGO"));
+        Drive(0);
+        Assert.Equal(3f, PlayerController._Instance.maxHealth);
+        Assert.Equal("BodyDefault", Get<MeshFilter>("body").mesh.name);
+
+        Restart();
         Coins = 5000;
-        Do("tap shdLockedGO", "tap BuySHD");
+        Do("tap shdButton", "tap shdLockedGO", "tap BuySHD");
         Assert.True(SaveLoad.data.shdUnlocked[0]);
         Assert.False(Active("shdLockedGO"));
         Assert.Equal(0, Coins);

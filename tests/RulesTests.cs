@@ -117,10 +117,12 @@ public class RulesTests : GameTest
     public void SimpleCarControllerTurnsTheMotorWheelsByVerticalInputAndPushesSidewaysByHorizontal()
     {
         var car = new GameObject("car");
+        car.transform.position = new Vector3(10f, 0f, 5f);
         var controller = car.AddComponent<SimpleCarController>();
         controller.rigid = car.AddComponent<Rigidbody>();
         controller.COM = new GameObject("COM").transform;
-        controller.COM.position = new Vector3(0f, -1f, 0f);
+        controller.COM.parent = car.transform;
+        controller.COM.localPosition = new Vector3(0f, -0.5f, 0.3f);
         controller.maxMotorTorque = 400f;
         var steering = new AxleInfo { leftWheel = car.AddComponent<WheelCollider>(), rightWheel = car.AddComponent<WheelCollider>(), steering = true };
         var motor = new AxleInfo { leftWheel = car.AddComponent<WheelCollider>(), rightWheel = car.AddComponent<WheelCollider>(), motor = true };
@@ -140,6 +142,6 @@ public class RulesTests : GameTest
         Assert.Equal(0f, steering.leftWheel.motorTorque);
         Assert.Equal(0f, steering.rightWheel.steerAngle);
         Assert.Equal(1f, controller.rigid.force.x);
-        Assert.Equal(-1f, controller.rigid.centerOfMass.y);
+        Assert.Equal(new Vector3(0f, -0.5f, 0.3f), controller.rigid.centerOfMass);
     }
 }
