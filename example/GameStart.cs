@@ -73,7 +73,7 @@ public static class GameStart
                 var normal = w.Length > 3 ? new Vector3(Number(w[2]), 0f, Number(w[3])) : new Vector3(0f, 0f, -1f);
                 bus.SendMessage("OnCollisionEnter", new Collision(target, normal));
                 target.SendMessage("OnCollisionEnter", new Collision(bus, -normal));
-                EngineLoop.Step();
+                EngineLoop.Run(w.Length > 4 ? Number(w[4]) : EngineLoop.step);
                 bus.SendMessage("OnCollisionExit", new Collision(target, normal));
                 target.SendMessage("OnCollisionExit", new Collision(bus, -normal));
                 break;
@@ -133,6 +133,7 @@ public static class GameStart
     {
         var go = new GameObject(name);
         go.transform.parent = parent;
+        go.transform.localPosition = Vector3.zero;
         go.SetActive(active);
         return go;
     }
@@ -160,6 +161,12 @@ public static class GameStart
         var button = go.AddComponent<Button>();
         button.onClick.AddPersistentListener(call);
         return button;
+    }
+
+    /// <summary>What a close button does: hides the panel and makes next the back key's target.</summary>
+    static UnityAction Close(GameObject panel, AndroidBackButtonHandler back, Button next)
+    {
+        return () => { panel.SetActive(false); back.RegisterActionButton(next); };
     }
 
     /// <summary>
@@ -194,6 +201,7 @@ public static class GameStart
         var music = audio.AddComponent<AudioSource>();
         music.clip = Asset<AudioClip>("MenuMusic");
         music.loop = true;
+        music.playOnAwake = false; // AudioManager plays it.
         audio.AddComponent<AudioManager>().music = music;
         string[] sounds = { "BtnClick", "NotEnough", "BusUpgrade", "Upgrade", "BusBuy", "UseCoin", "GetCoin", "Brake", "AfterBrake", "Crash", "Explode", "Scratch", "BorderCrash", "Fuel", "TakeOver" };
         audio.AddComponent<AudioController>().items = sounds.Select(id => new AudioController.AudioItem { id = id, category = "Sfx", clip = Asset<AudioClip>(id) })
@@ -313,6 +321,7 @@ public static class GameStart
         ui.gasInput2 = Add<UIInput>("gasInput2", ui.accelInput.transform);
         ui.brakeInput2 = Add<UIInput>("brakeInput2", ui.accelInput.transform);
         Fill(ui, canvas, "gameoverPopup", "ratePopup", "doubleOffer", "newHighscore", "barrelImage", "oppositeLabel", "oppositeScoreLabel");
+        var back = Add<AndroidBackButtonHandler>("AndroidBackButtonHandler");
         ui.timingLabel.transform.parent = Make("timingPanel", canvas, false).transform;
         ui.timerImage.transform.parent = Make("timerBar", canvas, false).transform;
         ui.oppositeMoneyLabel.transform.parent = Make("oppositeMoney", canvas, false).transform;
@@ -320,11 +329,14 @@ public static class GameStart
         ui.garageButton.onClick.AddPersistentListener(() => scenes.LoadScene(1));
         Btn("LoadScene2", ui.gameoverPopup.transform, () => scenes.LoadScene(2));
         ui.laterButton.transform.parent = ui.ratePopup.transform;
-        ui.laterButton.onClick.AddPersistentListener(() => { ui.ratePopup.SetActive(false); ui.NeverRate(); });
-        Btn("GiveRate", ui.ratePopup.transform, () => { ui.ratePopup.SetActive(false); ui.GiveRate(); });
+        // Closing the rate prompt or the double-coin offer hands the back key to garageButton.
+        var closeRate = Close(ui.ratePopup, back, ui.garageButton);
+        ui.laterButton.onClick.AddPersistentListener(() => { closeRate(); ui.NeverRate(); });
+        Btn("GiveRate", ui.ratePopup.transform, () => { closeRate(); ui.GiveRate(); });
         ui.doubleButton.transform.parent = ui.doubleOffer.transform;
+        ui.doubleButton.onClick.AddPersistentListener(Close(ui.doubleOffer, back, ui.garageButton));
         ui.cancelOfferButton.transform.parent = ui.doubleOffer.transform;
-        ui.cancelOfferButton.onClick.AddPersistentListener(() => { ui.doubleOffer.SetActive(false); ui.ActivateGameOverPopup(); });
+        ui.cancelOfferButton.onClick.AddPersistentListener(Close(ui.doubleOffer, back, ui.garageButton));
         Btn("ToggleHonk", canvas, () => ui.ToggleHonk(true));
         var pause = Btn("SetPause", canvas, ui.SetPause);
         Btn("Resume", canvas, ui.Resume);
@@ -409,7 +421,7 @@ public static class GameStart
         roads.cipaliRoads = new[] { Road("Cipali0"), Road("Cipali1") };
         roads.addRoads = new[] { Road("PanturaSpecial"), Road("KampoengSpecial"), Road("CipaliSpecial") };
 
-        Add<AndroidBackButtonHandler>("AndroidBackButtonHandler").defaultButton = pause;
+        back.defaultButton = pause;
     }
 
     static CarControl Vehicle(GameObject go, float acceleration, float[] changeGearLimit, float[] handling)

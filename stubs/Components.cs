@@ -68,7 +68,14 @@ namespace UnityEngine
         public float pitch = 1f;
         public float time;
         public bool loop;
+        public bool playOnAwake = true;
         public bool isPlaying;
+
+        /// <summary>On becoming active, after its object's scripts woke, it plays its clip if playOnAwake.</summary>
+        internal void Activated()
+        {
+            if (playOnAwake && enabled && clip != null) Play();
+        }
 
         public void Play()
         {

@@ -196,6 +196,7 @@ namespace UnityEngine
         internal static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly List<MonoBehaviour> scripts = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> waking = new List<MonoBehaviour>();
+        private static readonly List<AudioSource> sounding = new List<AudioSource>();
         private static readonly List<Timer> timers = new List<Timer>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static int holding;
@@ -216,7 +217,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Makes objects the way a scene load does: their scripts wake (Awake, OnEnable) only after
-        /// the builder has made them all and filled their fields.
+        /// the builder has made them all and filled their fields, and then their audio sources play.
         /// </summary>
         public static void Build(Action builder)
         {
@@ -229,6 +230,9 @@ namespace UnityEngine
                     var list = waking.ToArray();
                     waking.Clear();
                     foreach (var m in list) Wake(m);
+                    var sources = sounding.ToArray();
+                    sounding.Clear();
+                    foreach (var a in sources) if (!a.destroyed && a.gameObject.activeInHierarchy) a.Activated();
                 }
             }
         }
@@ -237,7 +241,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.Where(o => o.transform.parent is null).ToArray()) DestroyNow(go);
-            objects.Clear(); scripts.Clear(); timers.Clear(); destroyQueue.Clear(); waking.Clear();
+            objects.Clear(); scripts.Clear(); timers.Clear(); destroyQueue.Clear(); waking.Clear(); sounding.Clear();
             pendingScene = null; pendingAsync = null; now = 0;
         }
 
@@ -320,6 +324,7 @@ namespace UnityEngine
 
         internal static void Added(Component c)
         {
+            if (c is AudioSource a && holding > 0) sounding.Add(a);
             if (!(c is MonoBehaviour m)) return;
             scripts.Add(m);
             if (holding > 0) waking.Add(m); else Wake(m);
@@ -354,6 +359,7 @@ namespace UnityEngine
                     foreach (var t in timers) if (t.owner == m && t.routine != null) t.dead = true;
                 }
             }
+            if (on && holding == 0) foreach (var a in go.components.OfType<AudioSource>().ToArray()) a.Activated();
             foreach (var child in go.transform.children.ToArray()) if (child.gameObject.activeSelf) Toggle(child.gameObject, on);
         }
 

@@ -7,6 +7,7 @@ using Xunit;
 public class RoadTests : GameTest
 {
     private int Count(string text) { return output.ToString().Split('\n').Count(l => l.Contains(text)); }
+    private string Last(string text) { return output.ToString().Split('\n').Last(l => l.Contains(text)).TrimEnd(); }
 
     /// <summary>Twenty seconds of fuel mode, then into the Pertamina truck at full speed.</summary>
     private void CrashRun()
@@ -19,7 +20,7 @@ public class RoadTests : GameTest
     public void TheBannerHidesInPlayShowsOnPauseAndGameOverAndEveryThirdGameOverShowsAnInterstitial()
     {
         Drive(1);
-        Assert.EndsWith("AdMob banner hidden", output.ToString().TrimEnd());
+        Assert.Equal("AdMob banner hidden", Last("AdMob"));
         Do("tap SetPause");
         Assert.EndsWith("AdMob banner shown", output.ToString().TrimEnd());
         Do("tap Resume");
@@ -30,7 +31,8 @@ public class RoadTests : GameTest
         Assert.True(Active("gameoverPopup"));
         Assert.EndsWith("AdMob banner shown", output.ToString().TrimEnd());
         Do("tap LoadScene2", "wait 0.1");
-        Do("press gasInput", "wait 6", "hit Pantura0Pertamina", "tap LoadScene2", "wait 0.1");
+        // The double-coin offer covers the game-over pop-up; declining it counts no second interstitial.
+        Do("press gasInput", "wait 6", "hit Pantura0Pertamina", "tap cancelOfferButton", "tap LoadScene2", "wait 0.1");
         Assert.Equal(0, Count("interstitial shown"));
         Do("press gasInput", "wait 6", "hit Pantura0Pertamina");
         Assert.True(Active("ratePopup"));
@@ -60,7 +62,7 @@ public class RoadTests : GameTest
         SaveLoad.data.multiPlier2X = true;
         CrashRun();
         Assert.Equal(2 * single, Coins);
-        Do("tap garageButton", "wait 0.1");
+        Do("tap cancelOfferButton", "tap garageButton", "wait 0.1");
         Assert.True(Active("doubleCoinText"));
     }
 
@@ -68,6 +70,7 @@ public class RoadTests : GameTest
     public void DrivingAcceleratesBrakesSteersShiftsAndTheCameraFollowsAndSwitches()
     {
         Drive(1);
+        Assert.True(Get<AudioSource>("bus").isPlaying);
         Do("press gasInput", "wait 6");
         Assert.Equal(75f, Bus.speed);
         Assert.Equal(3, Bus.currentGear);
@@ -175,11 +178,15 @@ public class RoadTests : GameTest
         Assert.True(oncoming.transform.position.z < z);
         Assert.False(GameStart.Find("Pantura0Car").GetComponent<CarControl>().isReverse);
 
+        // A pass in the bus's own lane pays single, one in the opposite lane double.
+        Bus.transform.position = new Vector3(0.2f, 0f, Bus.transform.position.z);
+        Do("exit salip Pantura0CarSide");
+        Assert.Equal(1, ScoreManager.BonusCoin);
         Do("press rightInput", "wait 1", "release rightInput", "wait 0.5");
         Assert.True(Bus.transform.position.x > 1f);
         Assert.True(ScoreManager.OppositeDistance > 0f);
         Do("exit salip Pantura0CarSide");
-        Assert.Equal(2, ScoreManager.BonusCoin);
+        Assert.Equal(3, ScoreManager.BonusCoin);
 
         Do("hit Pantura0Oncoming");
         Assert.True(Active("gameoverPopup"));
@@ -211,18 +218,28 @@ public class RoadTests : GameTest
         Assert.Contains("Sound Explode", output.ToString());
         Assert.True(Active("gameoverPopup"));
 
-        Restart();
-        Drive(0);
-        Do("press gasInput", "wait 6", "hit Pantura0Pertamina");
-        Assert.True(Active("gameoverPopup"));
+        // In fuel mode the tank drains below its last point, and a crash there explodes, at the bus
+        // and at its bumper.
+        foreach (var bumper in new[] { false, true })
+        {
+            Restart();
+            Drive(0);
+            Do("press gasInput", "wait 6");
+            PlayerController._Instance.health = 1f;
+            Do("wait 0.1");
+            if (bumper) GameStart.Find("bumper").SendMessage("OnCollisionEnter", new Collision(GameStart.Find("Pantura0Car"), new Vector3(0f, 0f, -1f)));
+            else Do("hit Pantura0Car");
+            Assert.Equal(bumper ? 3 : 2, Count("Sound Explode"));
+            Assert.Equal(eGameState.STATE_OVER, UIManager.GameState);
+        }
 
         Restart();
         Drive(1);
         Do("press gasInput", "wait 6");
         float speed = Bus.speed;
-        Do("hit Separator");
+        Do("hit Separator 0 -1 1");
         Assert.Contains("Sound BorderCrash", output.ToString());
-        Assert.True(Bus.speed < speed);
+        Assert.True(Bus.speed < speed - 10f);
     }
 
     [Fact]
@@ -249,8 +266,11 @@ public class RoadTests : GameTest
     public void KidsComeEveryTenSecondsAndCheerAtAFastHonkFromAfarOnce()
     {
         Drive(1);
-        Do("wait 10.1", "tap ToggleHonk");
+        Do("wait 10.1");
         var kids = GameStart.Find("KidGroup").GetComponent<KidGroup>();
+        Assert.True(kids.audio.isPlaying);
+        Assert.Equal("KidsWaiting", kids.audio.clip.name);
+        Do("tap ToggleHonk");
         Assert.False(kids.isHappy);
         Assert.Equal(0, ScoreManager.Telolet);
 
@@ -274,6 +294,7 @@ public class RoadTests : GameTest
     public void GameOverShowsResultsCreditsAndSavesCoinsAndOffersDoubleCoinsThenTheRatePrompt()
     {
         CrashRun();
+        Assert.False(Get<AudioSource>("bus").isPlaying);
         int total = int.Parse(Text("totalMoneyLabel"));
         Assert.True(total > 0);
         Assert.Equal(total, Coins);
@@ -289,7 +310,9 @@ public class RoadTests : GameTest
         Do("tap doubleButton");
         Assert.Equal(coins + run, Coins);
         Assert.Equal((2 * run).ToString(), Text("totalMoneyLabel"));
-        Do("tap cancelOfferButton");
+        Assert.False(Active("doubleOffer"));
+        Assert.Equal("doubleButton can't be tapped", Do("tap doubleButton"));
+        Assert.Equal(coins + run, Coins);
         Assert.True(Active("gameoverPopup"));
 
         Do("tap LoadScene2", "wait 0.1", "press gasInput", "wait 6", "hit Pantura0Pertamina");
@@ -299,7 +322,8 @@ public class RoadTests : GameTest
         Assert.True(Active("gameoverPopup"));
         Assert.Equal(5, PlayerPrefs.GetInt("Rate"));
 
-        Do("tap garageButton", "wait 0.1");
+        // Once the prompt is closed, the back key takes the bus to the garage.
+        Do("back", "wait 0.1");
         Assert.Equal(Coins.ToString(), Text("coinLabel"));
         Restart();
         Assert.Equal(coins + 2 * run, Coins);
