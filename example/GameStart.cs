@@ -53,7 +53,7 @@ public static class GameStart
         {
             case "tap":
                 var button = target.GetComponent<Button>();
-                if (button == null || !button.gameObject.activeInHierarchy || !button.interactable) return target.name + " can't be tapped";
+                if (button == null || !button.gameObject.activeInHierarchy || !button.interactable || Covered(target)) return target.name + " can't be tapped";
                 button.onClick.Invoke();
                 break;
             case "press":
@@ -109,6 +109,19 @@ public static class GameStart
         var all = EngineLoop.Objects;
         return all.FirstOrDefault(o => o.name == name && o.activeInHierarchy) ?? all.FirstOrDefault(o => o.name == name)
             ?? all.FirstOrDefault(o => o.name.StartsWith(name) && o.activeInHierarchy) ?? all.FirstOrDefault(o => o.name.StartsWith(name));
+    }
+
+    /// <summary>The scene's panels, topmost first: while one is open, it takes every touch.</summary>
+    static GameObject[] panels = { };
+
+    /// <summary>A button is covered by an active lock on it (a child button), or by an open panel it is not on.</summary>
+    static bool Covered(GameObject go)
+    {
+        if (EngineLoop.Objects.Any(o => o.transform.parent == go.transform && o.activeInHierarchy && o.GetComponent<Button>() != null)) return true;
+        var top = panels.FirstOrDefault(p => p != null && p.activeInHierarchy);
+        if (top == null) return false;
+        for (var t = go.transform; t != null; t = t.parent) if (t == top.transform) return false;
+        return true;
     }
 
     static string Show(GameObject go)
@@ -167,6 +180,13 @@ public static class GameStart
     static UnityAction Close(GameObject panel, AndroidBackButtonHandler back, Button next)
     {
         return () => { panel.SetActive(false); back.RegisterActionButton(next); };
+    }
+
+    /// <summary>Gives a dialog its close button and returns what opens it: the dialog shows and its close button takes the back key.</summary>
+    static UnityAction Dialog(GameObject dialog, AndroidBackButtonHandler back, Button quit)
+    {
+        var close = Btn("close" + char.ToUpper(dialog.name[0]) + dialog.name.Substring(1), dialog.transform, Close(dialog, back, quit));
+        return () => { dialog.SetActive(true); back.RegisterActionButton(close); };
     }
 
     /// <summary>
@@ -230,19 +250,23 @@ public static class GameStart
             "buyConfirmation", "upgradeConfirmation", "teloletConfirm", "iapOffer", "shdBuyConfirmation", "newBus", "lockedGO", "shdLockedGO", "doubleCoinText", "adsRemovedText");
         menu.meshVariation = new[] { Asset<Mesh>("BodyDefault"), Asset<Mesh>("BodySHD") };
         menu.busMaterial = Enumerable.Range(0, 5).Select(i => Asset<Material>("Bus" + i)).ToArray();
+        var back = Add<AndroidBackButtonHandler>("AndroidBackButtonHandler");
+        back.defaultButton = menu.quitBtn;
+        panels = new[] { menu.iapOffer, menu.buyConfirmation, menu.upgradeConfirmation, menu.teloletConfirm, menu.shdBuyConfirmation };
+        var openTelolet = Dialog(menu.teloletConfirm, back, menu.quitBtn);
         menu.teloletLock = new GameObject[10];
         for (int i = 0; i < 10; i++)
         {
             int id = i;
             var slot = Btn("ChooseTelolet" + i, canvas, () => menu.ChooseTelolet(id));
-            menu.teloletLock[i] = Btn("teloletLock" + i, slot.transform, () => { menu.ShowTeloletConfirm(id); menu.teloletConfirm.SetActive(true); }).gameObject;
+            menu.teloletLock[i] = Btn("teloletLock" + i, slot.transform, () => { menu.ShowTeloletConfirm(id); openTelolet(); }).gameObject;
             menu.teloletLock[i].AddComponent<ButtonBuy>().price = 300;
         }
         menu.iapGO = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
             int id = i;
-            var offer = Btn("iapGO" + i, menu.iapOffer.transform, () => Store.InitiatePurchase(iap.productID[id]), false).gameObject;
+            var offer = Btn("iapGO" + i, menu.iapOffer.transform, () => Store.InitiatePurchase(iap.productID[id], iap.PurchaseProduct), false).gameObject;
             var label = offer.AddComponent<IAPButton>();
             label.productId = i;
             label.priceLabel = Add<Text>("priceLabel" + i, offer.transform);
@@ -254,17 +278,20 @@ public static class GameStart
         menu.prevBtn.onClick.AddPersistentListener(menu.PrevBus);
         menu.quitBtn.onClick.AddPersistentListener(scenes.Quit);
         // The buy and upgrade buttons check the coins as they open their dialog.
-        Wire(menu.lockedGO, () => menu.buyConfirmation.SetActive(true));
+        Wire(menu.lockedGO, Dialog(menu.buyConfirmation, back, menu.quitBtn));
         menu.lockedGO.AddComponent<ButtonBuy>().price = 10000;
         Btn("BuyBus", menu.buyConfirmation.transform, menu.BuyBus);
         Wire(menu.shdButton, menu.ToggleBody);
-        Wire(menu.shdLockedGO, () => menu.shdBuyConfirmation.SetActive(true));
+        Wire(menu.shdLockedGO, Dialog(menu.shdBuyConfirmation, back, menu.quitBtn));
         menu.shdLockedGO.AddComponent<ButtonBuy>().price = 5000;
         Btn("BuySHD", menu.shdBuyConfirmation.transform, menu.BuySHD);
+        // The price of each stat (fuel tank, top speed, handling, brake) opens its upgrade; a maxed stat hides it.
+        var openUpgrade = Dialog(menu.upgradeConfirmation, back, menu.quitBtn);
+        var prices = new[] { menu.strPrice, menu.spdPrice, menu.hndPrice, menu.brkPrice };
         for (int i = 0; i < 4; i++)
         {
             int stat = i;
-            Btn("CheckUpgrade" + i, canvas, () => menu.CheckUpgrade(stat)).gameObject.AddComponent<ButtonUpgrade>();
+            Wire(prices[i], () => { menu.CheckUpgrade(stat); openUpgrade(); }).gameObject.AddComponent<ButtonUpgrade>();
         }
         Btn("Upgrade", menu.upgradeConfirmation.transform, menu.Upgrade);
         Btn("ListenToTelolet", menu.teloletConfirm.transform, menu.ListenToTelolet);
@@ -280,7 +307,9 @@ public static class GameStart
         Add<LocalizedText>("garageLabel", canvas).localizedText = new[] { "GARAGE", "GARASI" };
         Btn("GoToFacebook", canvas, menu.GoToFacebook);
 
-        var gift = Fill(Add<FreeGift>("FreeGift", canvas), canvas, "bonusCoinAnimation");
+        // The gift button and its badge start off; FreeGift switches them on when a gift is due.
+        var gift = Fill(Add<FreeGift>("FreeGift", canvas), canvas, "bonusCoinAnimation", "notif");
+        gift.giftBtn.interactable = false;
         gift.coinAmount = 250;
         gift.giftBtn.onClick.AddPersistentListener(gift.RedeemGift);
 
@@ -297,8 +326,6 @@ public static class GameStart
         var badge = Find("SetMode2").AddComponent<ButtonNew>();
         badge.prefsKey = "NewTwoWay";
         badge.newGO = Make("newGO", badge.transform, false);
-
-        Add<AndroidBackButtonHandler>("AndroidBackButtonHandler").defaultButton = menu.quitBtn;
     }
 
     static void BuildGame()
@@ -322,6 +349,7 @@ public static class GameStart
         ui.brakeInput2 = Add<UIInput>("brakeInput2", ui.accelInput.transform);
         Fill(ui, canvas, "gameoverPopup", "ratePopup", "doubleOffer", "newHighscore", "barrelImage", "oppositeLabel", "oppositeScoreLabel");
         var back = Add<AndroidBackButtonHandler>("AndroidBackButtonHandler");
+        panels = new[] { ui.doubleOffer, ui.ratePopup, ui.gameoverPopup };
         ui.timingLabel.transform.parent = Make("timingPanel", canvas, false).transform;
         ui.timerImage.transform.parent = Make("timerBar", canvas, false).transform;
         ui.oppositeMoneyLabel.transform.parent = Make("oppositeMoney", canvas, false).transform;

@@ -1,11 +1,15 @@
 // Stand-in for Unity's services: Analytics (prints each event), Unity Ads (a rewarded video that is
 // ready once initialised and always watched to the end), Unity IAP (the product catalog that ships
-// with the game, and a store that never completes a purchase) and the GameCenter namespace.
+// with the game, and a store that answers unpaid) and the GameCenter namespace.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
+
+// Only the tests may make the store answer paid.
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace UnityEngine.Analytics
 {
@@ -79,12 +83,18 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    /// <summary>The store answers unpaid: no purchase it is asked for ever completes.</summary>
+    /// <summary>
+    /// The store answers unpaid: no purchase it is asked for completes, unless a test has set paid;
+    /// then the completed purchase is reported to the listener that the button registers.
+    /// </summary>
     public static class Store
     {
-        public static void InitiatePurchase(string productId)
+        internal static bool paid;
+
+        public static void InitiatePurchase(string productId, Action<Product> onPurchaseComplete)
         {
-            Console.WriteLine("Store purchase of " + productId + " not completed: unpaid");
+            if (paid) onPurchaseComplete(new Product(productId));
+            else Console.WriteLine("Store purchase of " + productId + " not completed: unpaid");
         }
     }
 }

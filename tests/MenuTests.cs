@@ -80,11 +80,14 @@ public class MenuTests : GameTest
     public void UpgradingShowsTheDialogAndRaisesTheLevel()
     {
         SaveLoad.data.busStats[0].brk = 4;
-        Do("tap CheckUpgrade3");
+        SaveLoad.Save();
+        Restart();
+        Assert.True(Active("brkMax"));
+        Assert.Equal("brkPrice can't be tapped", Do("tap brkPrice"));
         Assert.False(Active("upgradeConfirmation"));
 
         Coins = 600;
-        Do("tap CheckUpgrade1");
+        Do("tap spdPrice");
         Assert.Equal("75", Text("beforeValue"));
         Assert.Equal("80", Text("afterValue"));
         Assert.Equal("500", Text("upgradePrice"));
@@ -94,9 +97,10 @@ public class MenuTests : GameTest
         Assert.Equal("80", Text("spdLabel"));
         Assert.False(Active("upgradeConfirmation"));
 
-        Do("tap CheckUpgrade1");
+        Do("tap spdPrice");
         Assert.True(Active("iapOffer"));
         Assert.Equal("900", Text("deficiencyLabel"));
+        Assert.Equal("Upgrade can't be tapped", Do("tap Upgrade"));
         Do("tap cancelOfferBtn", "tap Upgrade");
         Assert.True(Active("iapOffer"));
         Assert.Equal(1, SaveLoad.data.busStats[0].spd);
@@ -106,20 +110,21 @@ public class MenuTests : GameTest
     public void ExactlyEnoughCoinsPayAndOneLessOpensTheOfferWithAShortfallOfOne()
     {
         Coins = 500;
-        Do("tap CheckUpgrade1");
+        Do("tap spdPrice");
         Assert.Contains("Sound BusUpgrade", output.ToString());
         Assert.DoesNotContain("NotEnough", output.ToString());
         Assert.False(Active("iapOffer"));
         Coins = 499;
-        Do("tap CheckUpgrade1");
+        Do("back", "tap spdPrice");
         Assert.True(Active("iapOffer"));
         Assert.Equal("1", Text("deficiencyLabel"));
 
-        Do("tap cancelOfferBtn");
+        Do("tap cancelOfferBtn", "back");
         Coins = 300;
         Do("tap teloletLock2");
         Assert.False(Active("iapOffer"));
         Coins = 299;
+        Do("back");
         Do("tap teloletLock2");
         Assert.True(Active("iapOffer"));
         Assert.Equal("1", Text("deficiencyLabel"));
@@ -151,7 +156,8 @@ public class MenuTests : GameTest
     [Fact]
     public void AHornIsHeardBoughtChosenAndHonkedOnTheRoad()
     {
-        Do("tap teloletLock3", "tap ListenToTelolet");
+        Assert.Equal("ChooseTelolet3 can't be tapped", Do("tap ChooseTelolet3"));
+        Do("tap teloletLock3", "tap cancelOfferBtn", "tap ListenToTelolet");
         Assert.Equal("#4", Text("teloletID"));
         Assert.Contains("Sound Tel_4", output.ToString());
         Coins = 300;
@@ -177,6 +183,10 @@ public class MenuTests : GameTest
         Assert.False(Get<Button>("giftBtn").interactable);
         Assert.False(Active("notif"));
         Assert.StartsWith("Koin gratis", LocalNotification.scheduled[0]);
+        Restart();
+        Assert.Equal("giftBtn can't be tapped", Do("tap giftBtn"));
+        Assert.False(Active("notif"));
+        Assert.Equal(250, Coins);
 
         PlayerPrefs.SetString("FreeGift", DateTime.Now.AddHours(-3).ToString());
         Restart();
@@ -201,15 +211,23 @@ public class MenuTests : GameTest
         Assert.Equal(0, Coins);
         Assert.Contains("not completed", output.ToString());
 
-        var iap = Get<IAPManager>("IAPManager");
         int[] packs = { 6000, 15000, 38000, 82000 };
-        for (int i = 0; i < 4; i++)
+        Store.paid = true;
+        try
         {
-            int before = Coins;
-            iap.PurchaseProduct(new Product(iap.productID[i]));
-            Assert.Equal(before + packs[i], Coins);
+            for (int i = 0; i < 4; i++)
+            {
+                int before = Coins;
+                UIMenuManager.Instance.SetIAPOffer(shortfalls[i]);
+                Do("tap iapGO" + i);
+                Assert.Equal(before + packs[i], Coins);
+            }
         }
-        iap.PurchaseProduct(new Product("unknown"));
+        finally
+        {
+            Store.paid = false;
+        }
+        Get<IAPManager>("IAPManager").PurchaseProduct(new Product("unknown"));
         Assert.Equal(141000, Coins);
         Assert.Equal("141000", Text("coinLabel"));
     }
@@ -261,9 +279,9 @@ public class MenuTests : GameTest
         Assert.Equal("PLAY", Text("playLabel"));
         Assert.Equal("TOUCH", Text("steerLabel"));
         Assert.Equal("LangEnglish", Get<Image>("langImg").sprite.name);
-        Do("tap CheckUpgrade0");
+        Do("tap giftBtn", "tap strPrice");
         Assert.Equal("Upgrade this bus [Fuel Tank]", Text("upgradeDescription"));
-        Do("tap giftBtn", "focus off");
+        Do("focus off");
         Assert.StartsWith("Free coin are waiting for you.", LocalNotification.scheduled[0]);
         Assert.EndsWith("The kids are waiting for your telolet. Let's give it to them now!", LocalNotification.scheduled[4]);
     }
@@ -307,6 +325,18 @@ public class MenuTests : GameTest
         Application.quitting += onQuit;
         try
         {
+            Do("tap shdButton");
+            foreach (var (opener, dialog) in new[] { ("teloletLock1", "teloletConfirm"), ("spdPrice", "upgradeConfirmation"), ("shdLockedGO", "shdBuyConfirmation") })
+            {
+                Do("tap " + opener, "back");
+                Assert.False(Active("iapOffer"));
+                Assert.True(Active(dialog));
+                Do("back");
+                Assert.False(Active(dialog));
+            }
+            Do("tap nextBtn", "tap lockedGO", "tap cancelOfferBtn", "tap closeBuyConfirmation");
+            Assert.False(Active("buyConfirmation"));
+            Assert.False(quit);
             Do("back");
         }
         finally

@@ -295,6 +295,7 @@ public class RoadTests : GameTest
     {
         CrashRun();
         Assert.False(Get<AudioSource>("bus").isPlaying);
+        Assert.Equal("SetPause can't be tapped", Do("tap SetPause"));
         int total = int.Parse(Text("totalMoneyLabel"));
         Assert.True(total > 0);
         Assert.Equal(total, Coins);
