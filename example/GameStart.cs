@@ -361,10 +361,11 @@ public static class GameStart
         var closeRate = Close(ui.ratePopup, back, ui.garageButton);
         ui.laterButton.onClick.AddPersistentListener(() => { closeRate(); ui.NeverRate(); });
         Btn("GiveRate", ui.ratePopup.transform, () => { closeRate(); ui.GiveRate(); });
+        var closeOffer = Close(ui.doubleOffer, back, ui.garageButton);
         ui.doubleButton.transform.parent = ui.doubleOffer.transform;
-        ui.doubleButton.onClick.AddPersistentListener(Close(ui.doubleOffer, back, ui.garageButton));
+        ui.doubleButton.onClick.AddPersistentListener(closeOffer);
         ui.cancelOfferButton.transform.parent = ui.doubleOffer.transform;
-        ui.cancelOfferButton.onClick.AddPersistentListener(Close(ui.doubleOffer, back, ui.garageButton));
+        ui.cancelOfferButton.onClick.AddPersistentListener(closeOffer);
         Btn("ToggleHonk", canvas, () => ui.ToggleHonk(true));
         var pause = Btn("SetPause", canvas, ui.SetPause);
         Btn("Resume", canvas, ui.Resume);
