@@ -391,7 +391,7 @@ public static class GameStart
         bus.tag = "Player";
         bus.transform.position = new Vector3(-2f, 0f, 0f);
         bus.AddComponent<Collider>();
-        var car = Vehicle(bus, 2f, new[] { 20f, 40f, 60f, 80f, 999f }, new[] { 0.1f, 0.08f, 0.06f, 0.05f, 0.04f });
+        var car = Vehicle(bus, 15f, new[] { 20f, 40f, 60f, 80f, 999f }, new[] { 0.1f, 0.08f, 0.06f, 0.05f, 0.04f });
         var engine = bus.AddComponent<AudioSource>();
         engine.clip = Asset<AudioClip>("Engine");
         engine.loop = true;

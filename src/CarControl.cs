@@ -33,14 +33,21 @@ public class CarControl : MonoBehaviour
     public GameObject brakeLampLeft;
     public GameObject brakeLampRight;
 
+    private float speedStepTime = -1f;
+
     /// <summary>
-    /// Reading Speed also advances it by one acceleration step, so each read within a frame changes
-    /// speed again.
+    /// The first read in each physics step advances speed by one acceleration step; later reads in
+    /// the same step return it unchanged.
     /// </summary>
     public float Speed
     {
         get
         {
+            if (speedStepTime == Time.fixedTime)
+            {
+                return speed;
+            }
+            speedStepTime = Time.fixedTime;
             if (!isCrash)
             {
                 speed = Mathf.Clamp(speed + Accel * Time.deltaTime, minSpeed, maxSpeed);

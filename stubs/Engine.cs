@@ -176,6 +176,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return EngineLoop.step; } }
+        public static float fixedTime { get { return (float)EngineLoop.now; } }
     }
 
     public class AsyncOperation

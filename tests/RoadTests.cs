@@ -71,7 +71,10 @@ public class RoadTests : GameTest
     {
         Drive(1);
         Assert.True(Get<AudioSource>("bus").isPlaying);
-        Do("press gasInput", "wait 6");
+        // Speed takes one acceleration step per physics step, however many scripts read it.
+        Do("press gasInput", "wait 1");
+        Assert.InRange(Bus.speed, 10f, 15f);
+        Do("wait 5");
         Assert.Equal(75f, Bus.speed);
         Assert.Equal(3, Bus.currentGear);
         Assert.True(GameStart.Find("cameraRig").transform.position.z > 150f);
