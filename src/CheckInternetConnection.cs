@@ -1,5 +1,7 @@
 using UnityEngine;
+using System.Collections;
 using System.Net;
+using System.Threading.Tasks;
 using UnityEngine.UI;
 
 public class CheckInternetConnection : MonoBehaviour
@@ -7,9 +9,16 @@ public class CheckInternetConnection : MonoBehaviour
     public Text debug;
     public string address = "https://www.google.com/";
     // Start is called before the first frame update
-    void Start()
+    // The request runs on a thread of its own, so a slow network does not hold up the frames; debug
+    // shows the page, or nothing on failure, once it is in.
+    IEnumerator Start()
     {
-        string HtmlText = GetHtmlFromUri(address);
+        var request = Task.Factory.StartNew(() => GetHtmlFromUri(address), TaskCreationOptions.LongRunning);
+        while (!request.IsCompleted)
+        {
+            yield return null;
+        }
+        debug.text = request.Result;
     }
 
     public string GetHtmlFromUri(string resource)

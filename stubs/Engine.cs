@@ -254,7 +254,7 @@ namespace UnityEngine
                 if (!m.started && m.awoken && m.isActiveAndEnabled)
                 {
                     m.started = true;
-                    Call(m, "Start");
+                    if (Call(m, "Start") is IEnumerator routine) StartRoutine(m, routine);
                 }
             }
             Each("FixedUpdate");

@@ -93,11 +93,13 @@ public class RulesTests : GameTest
         var listener = new HttpListener();
         listener.Prefixes.Add(page);
         listener.Start();
+        var gate = new System.Threading.ManualResetEventSlim();
         var serve = Task.Run(() =>
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 3; i++)
             {
                 var context = listener.GetContext();
+                if (i == 2) gate.Wait(5000);
                 context.Response.StatusCode = context.Request.Url.AbsolutePath == "/" ? 200 : 500;
                 var body = Encoding.UTF8.GetBytes("<html>here</html>");
                 context.Response.OutputStream.Write(body, 0, body.Length);
@@ -108,6 +110,15 @@ public class RulesTests : GameTest
         var check = Get<CheckInternetConnection>("CheckInternetConnection");
         Assert.Equal("<html>here</html>", check.GetHtmlFromUri(page));
         Assert.Equal(string.Empty, check.GetHtmlFromUri(page + "error"));
+
+        // Start asks on a worker thread: frames go on while the page is held back, then it shows.
+        var late = new GameObject("late").AddComponent<CheckInternetConnection>();
+        late.address = page;
+        late.debug = late.gameObject.AddComponent<UnityEngine.UI.Text>();
+        Do("wait 0.1");
+        gate.Set();
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { Do("wait 0.02"); return late.debug.text != string.Empty; }, 5000));
+        Assert.Equal("<html>here</html>", late.debug.text);
         serve.Wait();
         listener.Close();
         Assert.Equal(string.Empty, check.GetHtmlFromUri(page));
