@@ -94,7 +94,14 @@ public static class SaveLoad
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
             FileStream file = File.Open (Application.persistentDataPath + "/" + filename, FileMode.Open);
-            data = (GameData)bf.Deserialize(file);
+            try
+            {
+                data = (GameData)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
             
             // Saves made before horns existed get ten entries, with only the first horn unlocked.
             if (data.klaksonUnlocked == null)
@@ -168,7 +175,6 @@ public static class SaveLoad
                     }
                 }
             }
-            file.Close();
         }
         else {
             // A fresh game unlocks only bus 0 and horn 0. Every bus starts at base stats.

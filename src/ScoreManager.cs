@@ -188,10 +188,7 @@ public class ScoreManager : MonoBehaviour {
 
     private void OnDisable()
     {
-        if (GooglePlayGameServices.LoggedIn)
-        {
-            GameManager.OnGameOver -= UpdateGPGS;
-        }
+        GameManager.OnGameOver -= UpdateGPGS;
     }
 
     public static bool UpdateTelolet(int value)
@@ -235,7 +232,7 @@ public class ScoreManager : MonoBehaviour {
         }
         if (successTelolet >= 100)
         {
-            GooglePlayGameServices.IncrementAchievement("ACHIEVEMENT_TELOLET_B", Telolet);
+            GooglePlayGameServices.IncrementAchievement("ACHIEVEMENT_TELOLET_100", Telolet);
         }
         if (TotalScore >= 1000)
         {

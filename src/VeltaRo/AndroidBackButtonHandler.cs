@@ -28,7 +28,7 @@ namespace VeltaRo
 
         private void OnBackButtonPressed()
         {
-            if (ActionButton.isActiveAndEnabled)
+            if (ActionButton != null && ActionButton.isActiveAndEnabled)
             {
                 ActionButton.onClick.Invoke();
             }
