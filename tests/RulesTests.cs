@@ -111,7 +111,7 @@ public class RulesTests : GameTest
         Assert.Equal("<html>here</html>", check.GetHtmlFromUri(page));
         Assert.Equal(string.Empty, check.GetHtmlFromUri(page + "error"));
 
-        // Start asks on a worker thread: frames go on while the page is held back, then it shows.
+        // Start asks on a thread of its own: frames go on while the page is held back, then it shows.
         var late = new GameObject("late").AddComponent<CheckInternetConnection>();
         late.address = page;
         late.debug = late.gameObject.AddComponent<UnityEngine.UI.Text>();
