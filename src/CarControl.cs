@@ -131,10 +131,10 @@ public class CarControl : MonoBehaviour
     {
         if(GameManager.MODE == eGameMode.TWO_WAY)
         {
-            var transform = this.transform.position;
+            var position = this.transform.position;
             // In two-way mode, cars placed at positive x drive against the traffic at a random top
             // speed from 45 to 59.
-            if (transform.x > 0f)
+            if (position.x > 0f)
             {
                 isReverse = true;
                 speed = maxSpeed = Random.Range(45, 60);

@@ -216,8 +216,8 @@ public class PlayerController : MonoBehaviour {
         BusUpgrade stats = SaveLoad.data.busStats[busID];
 		// The strength table gives base health. The "BusBody" preference set to 1 adds one more
 		// point.
-		int bodyExtra = PlayerPrefs.GetInt("BusBody",0) == 1 ? (int)BalancingLibrary.Instance.strValue[stats.str]+1 : (int)BalancingLibrary.Instance.strValue[stats.str];
-        maxHealth = health = bodyExtra;
+		int startHealth = PlayerPrefs.GetInt("BusBody",0) == 1 ? (int)BalancingLibrary.Instance.strValue[stats.str]+1 : (int)BalancingLibrary.Instance.strValue[stats.str];
+        maxHealth = health = startHealth;
         car.maxSpeed = (int)BalancingLibrary.Instance.spdValue[stats.spd];
         car.driftSpeed = BalancingLibrary.Instance.handlValue[stats.hnd];
         car.brakePower = BalancingLibrary.Instance.brkValue[stats.brk];

@@ -218,8 +218,8 @@ public class UIManager : MonoBehaviour
         durationMoneyLabel.text = durationMoney.ToString();
         teloletMoneyLabel.text = teloletMoney.ToString();
         bonusCoinLabel.text = ScoreManager.BonusCoin.ToString();
-        int property = GameManager.MODE == eGameMode.TWO_WAY ? ScoreManager.OppositeMoney : 0;
-        int result = distanceMoney + durationMoney + teloletMoney + property + ScoreManager.BonusCoin;
+        int opposite = GameManager.MODE == eGameMode.TWO_WAY ? ScoreManager.OppositeMoney : 0;
+        int result = distanceMoney + durationMoney + teloletMoney + opposite + ScoreManager.BonusCoin;
         // The before label and total label share the undoubled sum, and the after label previews
         // twice that. For example, 40 + 30 + 20 + 10 gives 100 before and 200 after.
         doubleCoinBeforeLabel.text = totalMoneyLabel.text = result.ToString();
