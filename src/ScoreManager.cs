@@ -120,7 +120,7 @@ public class ScoreManager : MonoBehaviour {
         }
     }
 
-    public static int OppoSiteScore
+    public static int OppositeScore
     {
         get
         {
@@ -139,7 +139,7 @@ public class ScoreManager : MonoBehaviour {
     public static int TotalScore
     {
         // Opposite-lane score only counts in two-way mode.
-        get { return DistanceScore + DurationScore + TeloletScore + (GameManager.MODE == eGameMode.TWO_WAY ? OppoSiteScore : 0);  }
+        get { return DistanceScore + DurationScore + TeloletScore + (GameManager.MODE == eGameMode.TWO_WAY ? OppositeScore : 0);  }
     }
 
 	// Use this for initialization

@@ -716,17 +716,17 @@ public class UIMenuManager : MonoBehaviour {
     /// pack 2, and anything above that pack 3; e.g. 7000 shows pack 1. iapGO needs at least four
     /// entries.
     /// </summary>
-    public void SetIAPOffer(int deficieny)
+    public void SetIAPOffer(int deficiency)
     {
         iapOffer.SetActive(true);
-        deficiencyLabel.text = deficieny.ToString();
+        deficiencyLabel.text = deficiency.ToString();
         iapGO[0].SetActive(false);
         iapGO[1].SetActive(false);
         iapGO[2].SetActive(false);
         iapGO[3].SetActive(false);
-        if (deficieny <= 6000) iapGO[0].SetActive(true);
-        else if (deficieny <= 15000) iapGO[1].SetActive(true);
-        else if (deficieny <= 38000) iapGO[2].SetActive(true);
+        if (deficiency <= 6000) iapGO[0].SetActive(true);
+        else if (deficiency <= 15000) iapGO[1].SetActive(true);
+        else if (deficiency <= 38000) iapGO[2].SetActive(true);
         else iapGO[3].SetActive(true);
         // Remembers the current back-button target so SetBackButton can restore it when the offer
         // closes.

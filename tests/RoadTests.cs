@@ -195,7 +195,7 @@ public class RoadTests : GameTest
         Assert.True(Active("gameoverPopup"));
         Assert.True(Active("oppositeMoney"));
         Assert.Equal(ScoreManager.OppositeMoney.ToString(), Text("oppositeMoneyLabel"));
-        Assert.Equal(ScoreManager.DistanceScore + ScoreManager.DurationScore + ScoreManager.OppoSiteScore, int.Parse(Text("totalScoreLabel")));
+        Assert.Equal(ScoreManager.DistanceScore + ScoreManager.DurationScore + ScoreManager.OppositeScore, int.Parse(Text("totalScoreLabel")));
     }
 
     [Fact]
