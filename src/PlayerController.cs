@@ -135,7 +135,6 @@ public class PlayerController : MonoBehaviour {
             ReduceHealth(0.00018f);
         }
         var min_pitch = 0.75f;
-        float MAXSPEED = (car.maxSpeed / (1f + 0.75f))*(min_pitch/car.minSpeed);
         // Target pitch is speed/33 clamped to 0.75..2.5. For example, speed 66 gives 2.0. The Lerp
         // smooths the change toward it.
         engine.pitch = Mathf.Lerp(engine.pitch, Mathf.Clamp(car.Speed/33, min_pitch, 2.5f), Time.deltaTime * 10);

@@ -56,8 +56,7 @@ public class RoadManager : MonoBehaviour {
     /// index counts segment slots laid so far; length is the z-span of one slot.
     /// </summary>
     float length, index;
-    Vector3 currentPosition
-        ;
+    Vector3 currentPosition;
     
 
     // Singleton utility

@@ -278,7 +278,7 @@ public class UIMenuManager : MonoBehaviour {
             strMax.SetActive(true);
             strPrice.SetActive(false);
         }
-        strImage.fillAmount = (float)(stats.str / (float)BalancingLibrary.Instance.strUpgradeCost.Length);
+        strImage.fillAmount = stats.str / (float)BalancingLibrary.Instance.strUpgradeCost.Length;
     }
 
     /// <summary>
@@ -299,7 +299,7 @@ public class UIMenuManager : MonoBehaviour {
             spdMax.SetActive(true);
             spdPrice.SetActive(false);
         }
-        spdImage.fillAmount = (float)(stats.spd / (float)BalancingLibrary.Instance.elseUpgradeCost.Length);
+        spdImage.fillAmount = stats.spd / (float)BalancingLibrary.Instance.elseUpgradeCost.Length;
     }
 
     /// <summary>
@@ -319,7 +319,7 @@ public class UIMenuManager : MonoBehaviour {
             hndMax.SetActive(true);
             hndPrice.SetActive(false);
         }
-        hndImage.fillAmount = (float)(stats.hnd / (float)BalancingLibrary.Instance.elseUpgradeCost.Length);
+        hndImage.fillAmount = stats.hnd / (float)BalancingLibrary.Instance.elseUpgradeCost.Length;
     }
 
     /// <summary>
@@ -339,7 +339,7 @@ public class UIMenuManager : MonoBehaviour {
             brkMax.SetActive(true);
             brkPrice.SetActive(false);
         }
-        brkImage.fillAmount = (float)(stats.brk / (float)BalancingLibrary.Instance.elseUpgradeCost.Length);
+        brkImage.fillAmount = stats.brk / (float)BalancingLibrary.Instance.elseUpgradeCost.Length;
     }
 
     void UpdateUpgradePrice()
